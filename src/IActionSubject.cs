@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IActionSubject {
+	void Do();
+	GameObject GetGameObject();
+}
