@@ -25,7 +25,7 @@ public class BreakingPlatformBehaviour : MonoBehaviour
         if (collision.relativeVelocity.magnitude <= 1) return;
 
         jumpsCount += 1;
-        GlobalBehaviour<MusicManager>.Instance.PlaySound(soundName, false, 0.2f);
+        Global<MusicManager>.Instance.PlaySound(soundName, false, 0.2f);
 
         if (CallbackMethod != string.Empty)
         {

@@ -1,0 +1,286 @@
+/*
+ * Plain stand-in of Unity's 2D physics (Unity cannot run here): box colliders, bodies with
+ * velocity, gravity and forces, pushing dynamic bodies out of solid colliders, trigger and
+ * collision messages, ignored pairs, layers and line casts.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force, Impulse }
+
+    [Flags]
+    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+        internal virtual Vector2 Size { get { return Vector2.zero; } }
+
+        public Bounds bounds
+        {
+            get
+            {
+                var scale = transform.lossyScale;
+                var size = new Vector3(Mathf.Abs(Size.x * scale.x), Mathf.Abs(Size.y * scale.y), 0);
+                return new Bounds(transform.TransformPoint(offset), size);
+            }
+        }
+        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+        public bool OverlapPoint(Vector2 point) { return bounds.Contains(new Vector3(point.x, point.y, bounds.center.z)); }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        internal override Vector2 Size { get { return size; } }
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float mass = 1, gravityScale = 1;
+        public bool isKinematic;
+        public RigidbodyConstraints2D constraints;
+        internal Vector2 lastVelocity;
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            velocity += force * (mode == ForceMode2D.Force ? Time.fixedDeltaTime * Time.timeScale : 1) / mass;
+        }
+        public bool IsSleeping() { return isKinematic || velocity.sqrMagnitude < 0.0001f; }
+    }
+
+    public class DistanceJoint2D : Behaviour
+    {
+        public Rigidbody2D connectedBody;
+        public Vector2 connectedAnchor;
+        public float distance = 1;
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+        public Vector2 normal { get; internal set; }
+    }
+
+    public class Collision2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
+        public GameObject gameObject { get { return collider.gameObject; } }
+        public Transform transform { get { return collider.transform; } }
+        public Vector2 relativeVelocity { get; internal set; }
+        public ContactPoint2D[] contacts { get; internal set; }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Vector2 point { get; internal set; }
+        public float distance { get; internal set; }
+        public float fraction { get; internal set; }
+        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+    }
+
+    public struct LayerMask
+    {
+        static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        public int value;
+
+        public static int NameToLayer(string layerName)
+        {
+            if (!names.Contains(layerName)) names.Add(layerName);
+            return names.IndexOf(layerName);
+        }
+        public static string LayerToName(int layer) { return layer < names.Count ? names[layer] : ""; }
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+    }
+
+    public static class Physics2D
+    {
+        const float Touch = 0.01f;
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static HashSet<Tuple<Collider2D, Collider2D>> ignored = new HashSet<Tuple<Collider2D, Collider2D>>();
+        static HashSet<int> ignoredLayers = new HashSet<int>();
+        static Dictionary<Tuple<Collider2D, Collider2D>, bool> contacts = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
+
+        internal static void Reset()
+        {
+            ignored.Clear();
+            contacts.Clear();
+        }
+
+        static Tuple<Collider2D, Collider2D> Pair(Collider2D a, Collider2D b)
+        {
+            return a.id < b.id ? Tuple.Create(a, b) : Tuple.Create(b, a);
+        }
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
+        {
+            if (ignore) ignored.Add(Pair(collider1, collider2));
+            else ignored.Remove(Pair(collider1, collider2));
+        }
+        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
+        {
+            return ignored.Contains(Pair(collider1, collider2));
+        }
+        // The layer collision matrix of the project's settings.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers.Add(layer1 * 32 + layer2); ignoredLayers.Add(layer2 * 32 + layer1); }
+            else { ignoredLayers.Remove(layer1 * 32 + layer2); ignoredLayers.Remove(layer2 * 32 + layer1); }
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers.Contains(layer1 * 32 + layer2); }
+
+        internal static List<Collider2D> Colliders()
+        {
+            return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
+        }
+
+        static bool Interact(Collider2D a, Collider2D b)
+        {
+            return a.attachedRigidbody != b.attachedRigidbody && !GetIgnoreCollision(a, b)
+                && !GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
+        }
+
+        // Overlap of two boxes on each axis; touching boxes overlap by zero.
+        static Vector2 Overlap(Bounds a, Bounds b)
+        {
+            return new Vector2(a.extents.x + b.extents.x - Mathf.Abs(a.center.x - b.center.x),
+                a.extents.y + b.extents.y - Mathf.Abs(a.center.y - b.center.y));
+        }
+
+        internal static void Simulate(float dt)
+        {
+            var colliders = Colliders();
+            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
+            {
+                body.lastVelocity = body.velocity;
+                if (body.isKinematic || body.constraints == RigidbodyConstraints2D.FreezeAll) continue;
+                body.velocity += gravity * body.gravityScale * dt;
+                if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity.x = 0;
+                if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) body.velocity.y = 0;
+                body.lastVelocity = body.velocity;
+                body.transform.position += (Vector3)(body.velocity * dt);
+                foreach (var own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+                    foreach (var other in colliders.Where(c => !c.isTrigger && Interact(own, c)))
+                        PushOut(body, own, other);
+            }
+            SendContacts(colliders);
+        }
+
+        static void PushOut(Rigidbody2D body, Collider2D own, Collider2D other)
+        {
+            Bounds a = own.bounds, b = other.bounds;
+            var overlap = Overlap(a, b);
+            if (overlap.x <= 0 || overlap.y <= 0) return;
+            var v = body.velocity;
+            if (overlap.y <= overlap.x)
+            {
+                float dir = a.center.y >= b.center.y ? 1 : -1;
+                body.transform.position += new Vector3(0, dir * overlap.y, 0);
+                if (v.y * dir < 0) v.y = 0;
+            }
+            else
+            {
+                float dir = a.center.x >= b.center.x ? 1 : -1;
+                body.transform.position += new Vector3(dir * overlap.x, 0, 0);
+                if (v.x * dir < 0) v.x = 0;
+            }
+            body.velocity = v;
+        }
+
+        static void SendContacts(List<Collider2D> colliders)
+        {
+            var now = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    if ((a.attachedRigidbody == null && b.attachedRigidbody == null) || !Interact(a, b)) continue;
+                    var overlap = Overlap(a.bounds, b.bounds);
+                    if (overlap.x >= -Touch && overlap.y >= -Touch) now[Pair(a, b)] = a.isTrigger || b.isTrigger;
+                }
+            foreach (var pair in contacts.Keys.ToList())
+            {
+                Collider2D a = pair.Item1, b = pair.Item2;
+                if (!now.ContainsKey(pair) && a.enabled && b.enabled && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy && Interact(a, b))
+                    Message(a, b, contacts[pair], "Exit");
+            }
+            foreach (var pair in now.Keys)
+                Message(pair.Item1, pair.Item2, now[pair], contacts.ContainsKey(pair) ? "Stay" : "Enter");
+            contacts = now;
+        }
+
+        static void Message(Collider2D a, Collider2D b, bool trigger, string kind)
+        {
+            Send(a, "On" + (trigger ? "Trigger" : "Collision") + kind + "2D", trigger ? (object)b : Collision(a, b));
+            Send(b, "On" + (trigger ? "Trigger" : "Collision") + kind + "2D", trigger ? (object)a : Collision(b, a));
+        }
+
+        // To the collider's object, and to its body's object where that is another.
+        static void Send(Collider2D self, string message, object arg)
+        {
+            Engine.Send(self.gameObject, message, arg);
+            var body = self.attachedRigidbody;
+            if (body != null && body.gameObject != self.gameObject) Engine.Send(body.gameObject, message, arg);
+        }
+
+        static Collision2D Collision(Collider2D self, Collider2D other)
+        {
+            Bounds a = self.bounds, b = other.bounds;
+            var overlap = Overlap(a, b);
+            var normal = overlap.y <= overlap.x ? new Vector2(0, a.center.y >= b.center.y ? 1 : -1) : new Vector2(a.center.x >= b.center.x ? 1 : -1, 0);
+            Rigidbody2D selfBody = self.attachedRigidbody, otherBody = other.attachedRigidbody;
+            var velocity = (selfBody == null ? Vector2.zero : selfBody.lastVelocity) - (otherBody == null ? Vector2.zero : otherBody.lastVelocity);
+            return new Collision2D
+            {
+                collider = other,
+                otherCollider = self,
+                relativeVelocity = velocity,
+                contacts = new[] { new ContactPoint2D { point = (Vector2)self.transform.position, normal = normal } }
+            };
+        }
+
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = -1)
+        {
+            var hits = new List<RaycastHit2D>();
+            foreach (var c in Colliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float fraction;
+                if (Crosses(c.bounds, start, end, out fraction))
+                    hits.Add(new RaycastHit2D { collider = c, fraction = fraction, point = Vector2.Lerp(start, end, fraction), distance = (end - start).magnitude * fraction });
+            }
+            return hits.OrderBy(h => h.fraction).ToArray();
+        }
+
+        // Slab test of the segment against the box: where it enters, as a fraction of the segment.
+        static bool Crosses(Bounds box, Vector2 start, Vector2 end, out float enter)
+        {
+            enter = 0;
+            float exit = 1;
+            for (int axis = 0; axis < 2; axis++)
+            {
+                float s = axis == 0 ? start.x : start.y, d = (axis == 0 ? end.x : end.y) - s;
+                float min = box.min[axis], max = box.max[axis];
+                if (Mathf.Abs(d) < 1e-6f)
+                {
+                    if (s < min || s > max) return false;
+                    continue;
+                }
+                float t1 = (min - s) / d, t2 = (max - s) / d;
+                enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+            }
+            return enter <= exit;
+        }
+    }
+}
