@@ -232,6 +232,7 @@ namespace UnityEngine
             {
                 coroutines.Remove(co);
                 co.done = true;
+                foreach (var waiting in coroutines.Where(c => c.wait == co).ToList()) Advance(waiting);
                 return;
             }
             co.wait = co.routine.Current;
