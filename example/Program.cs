@@ -90,13 +90,14 @@ public static class Program
         var cover = SingletonBehaviour<Cover>.Instance;
         if (cover != null) parts.Add("cover " + cover.GetComponent<Renderer>().material.color.a.ToString("0.00"));
         foreach (var button in UnityEngine.Object.FindObjectsOfType<MainMenu>())
-            parts.Add("[" + button.name + (button.Selector.activeSelf ? "*" : "") + "]");
+            parts.Add("[" + button.name.Replace("(Clone)", "") + (button.Selector.activeSelf ? "*" : "") + "]");
         var player = SingletonBehaviour<PlayerController>.Instance;
         if (player != null && player.GetState() != null)
         {
             var p = player.transform.position;
             parts.Add(string.Format("player ({0:0.0}, {1:0.0}) {2}{3}", p.x, p.y, player.GetState().GetType().Name, player.GrabbingItem() != null ? " carrying " + player.GrabbingItem().name : ""));
         }
+        if (Interpreter.Instance.GetSwitch(1) > 0) parts.Add("inside");
         Tip(parts, "tip", ActionTip.Instance);
         Tip(parts, "grab", GrabActionTip.Instance);
         foreach (var name in new[] { "Message", "InfoBox", "GlobalMessage" })
