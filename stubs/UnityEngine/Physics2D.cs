@@ -163,6 +163,7 @@ namespace UnityEngine
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 body.lastVelocity = body.velocity;
+                if (body.constraints == RigidbodyConstraints2D.FreezeAll) body.velocity = Vector2.zero;
                 if (body.isKinematic || body.constraints == RigidbodyConstraints2D.FreezeAll) continue;
                 body.velocity += gravity * body.gravityScale * dt;
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity.x = 0;
