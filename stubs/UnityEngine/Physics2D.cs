@@ -1,5 +1,5 @@
 /*
- * Plain stand-in of Unity's 2D physics (Unity cannot run here): box colliders, bodies with
+ * Plain stand-in of Unity's 2D physics (Unity cannot run here): box and edge colliders, bodies with
  * velocity, gravity and forces, pushing dynamic bodies out of solid colliders, trigger and
  * collision messages, ignored pairs, layers and line casts.
  */
@@ -19,6 +19,7 @@ namespace UnityEngine
         public bool isTrigger;
         public Vector2 offset;
         internal virtual Vector2 Size { get { return Vector2.zero; } }
+        internal virtual Vector2 Center { get { return Vector2.zero; } }
 
         public Bounds bounds
         {
@@ -26,7 +27,7 @@ namespace UnityEngine
             {
                 var scale = transform.lossyScale;
                 var size = new Vector3(Mathf.Abs(Size.x * scale.x), Mathf.Abs(Size.y * scale.y), 0);
-                return new Bounds(transform.TransformPoint(offset), size);
+                return new Bounds(transform.TransformPoint(offset + Center), size);
             }
         }
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
@@ -37,6 +38,17 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
         internal override Vector2 Size { get { return size; } }
+    }
+
+    // A line through points (a slope, stairs): solid along the line only; bounds hold the points.
+    public class EdgeCollider2D : Collider2D
+    {
+        public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
+        Vector2 Min { get { return new Vector2(points.Min(p => p.x), points.Min(p => p.y)); } }
+        Vector2 Max { get { return new Vector2(points.Max(p => p.x), points.Max(p => p.y)); } }
+        internal override Vector2 Size { get { return Max - Min; } }
+        internal override Vector2 Center { get { return (Min + Max) / 2; } }
+        internal Vector2[] World { get { return points.Select(p => (Vector2)transform.TransformPoint(offset + p)).ToArray(); } }
     }
 
     public class Rigidbody2D : Component
@@ -182,7 +194,13 @@ namespace UnityEngine
             var overlap = Overlap(a, b);
             if (overlap.x <= 0 || overlap.y <= 0) return;
             var v = body.velocity;
-            if (overlap.y <= overlap.x)
+            if (other is EdgeCollider2D)
+            {
+                float dy = Depth(a, (EdgeCollider2D)other);
+                body.transform.position += new Vector3(0, dy, 0);
+                if (v.y * dy < 0) v.y = 0;
+            }
+            else if (overlap.y <= overlap.x)
             {
                 float dir = a.center.y >= b.center.y ? 1 : -1;
                 body.transform.position += new Vector3(0, dir * overlap.y, 0);
@@ -197,6 +215,32 @@ namespace UnityEngine
             body.velocity = v;
         }
 
+        // How far along y a box must move to leave an edge: up where its centre is above the line.
+        static float Depth(Bounds box, EdgeCollider2D edge)
+        {
+            float push = 0;
+            var p = edge.World;
+            for (int i = 1; i < p.Length; i++)
+            {
+                Vector2 a = p[i - 1].x < p[i].x ? p[i - 1] : p[i], b = p[i - 1].x < p[i].x ? p[i] : p[i - 1];
+                float x0 = Mathf.Max(box.min.x, a.x), x1 = Mathf.Min(box.max.x, b.x);
+                if (x0 > x1 || a.x == b.x) continue;
+                float y0 = a.y + (b.y - a.y) * (x0 - a.x) / (b.x - a.x), y1 = a.y + (b.y - a.y) * (x1 - a.x) / (b.x - a.x);
+                float d = box.center.y >= (y0 + y1) / 2 ? Mathf.Max(Mathf.Max(y0, y1) - box.min.y, 0) : Mathf.Min(Mathf.Min(y0, y1) - box.max.y, 0);
+                if (Mathf.Abs(d) > Mathf.Abs(push)) push = d;
+            }
+            return push;
+        }
+
+        // Where one side is an edge, whether the other's box reaches its line.
+        static bool Touches(Collider2D a, Collider2D b)
+        {
+            var edge = a as EdgeCollider2D ?? b as EdgeCollider2D;
+            if (edge == null) return true;
+            var box = (edge == a ? b : a).bounds;
+            return Depth(new Bounds(box.center, box.size + Vector3.one * 2 * Touch), edge) != 0;
+        }
+
         static void SendContacts(List<Collider2D> colliders)
         {
             var now = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
@@ -206,7 +250,7 @@ namespace UnityEngine
                     Collider2D a = colliders[i], b = colliders[j];
                     if ((a.attachedRigidbody == null && b.attachedRigidbody == null) || !Interact(a, b)) continue;
                     var overlap = Overlap(a.bounds, b.bounds);
-                    if (overlap.x >= -Touch && overlap.y >= -Touch) now[Pair(a, b)] = a.isTrigger || b.isTrigger;
+                    if (overlap.x >= -Touch && overlap.y >= -Touch && Touches(a, b)) now[Pair(a, b)] = a.isTrigger || b.isTrigger;
                 }
             foreach (var pair in contacts.Keys.ToList())
             {
@@ -256,7 +300,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float fraction;
-                if (Crosses(c.bounds, start, end, out fraction))
+                if (c is EdgeCollider2D ? Crosses(((EdgeCollider2D)c).World, start, end, out fraction) : Crosses(c.bounds, start, end, out fraction))
                     hits.Add(new RaycastHit2D { collider = c, fraction = fraction, point = Vector2.Lerp(start, end, fraction), distance = (end - start).magnitude * fraction });
             }
             return hits.OrderBy(h => h.fraction).ToArray();
@@ -281,6 +325,20 @@ namespace UnityEngine
                 exit = Mathf.Min(exit, Mathf.Max(t1, t2));
             }
             return enter <= exit;
+        }
+
+        // Where the segment first meets a line of the points, as a fraction of the segment.
+        static bool Crosses(Vector2[] p, Vector2 start, Vector2 end, out float enter)
+        {
+            enter = float.MaxValue;
+            var d = end - start;
+            for (int i = 1; i < p.Length; i++)
+            {
+                Vector2 e = p[i] - p[i - 1], w = p[i - 1] - start;
+                float den = d.x * e.y - d.y * e.x, t = (w.x * e.y - w.y * e.x) / den, u = (w.x * d.y - w.y * d.x) / den;
+                if (den != 0 && t >= 0 && t <= 1 && u >= 0 && u <= 1) enter = Mathf.Min(enter, t);
+            }
+            return enter <= 1;
         }
     }
 }
