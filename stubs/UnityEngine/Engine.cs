@@ -378,8 +378,6 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) { return Down(buttonName); }
         public static bool GetButtonUp(string buttonName) { return Up(buttonName); }
         public static bool GetKey(string name) { return Value(frame, "key:" + name) != 0; }
-        public static bool GetKeyDown(string name) { return Down("key:" + name); }
-        public static bool GetKeyUp(string name) { return Up("key:" + name); }
         public static bool GetMouseButton(int button) { return Value(frame, "mouse:" + button) != 0; }
         public static bool GetMouseButtonDown(int button) { return Down("mouse:" + button); }
         public static bool GetMouseButtonUp(int button) { return Up("mouse:" + button); }
@@ -426,9 +424,7 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 
     public static class PlayerPrefs
@@ -474,7 +470,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out value) ? value : defaultValue;
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
@@ -492,7 +487,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (var call in listeners.ToList()) call(); }
 
         // As Unity's persistent listeners: a copied event calls the copies of its targets.

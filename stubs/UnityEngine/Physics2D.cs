@@ -9,10 +9,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
-
-    [Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { None = 0, FreezeRotation = 4, FreezeAll = 7 }
 
     public class Collider2D : Behaviour
     {
@@ -31,7 +28,6 @@ namespace UnityEngine
             }
         }
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
-        public bool OverlapPoint(Vector2 point) { return bounds.Contains(new Vector3(point.x, point.y, bounds.center.z)); }
     }
 
     public class BoxCollider2D : Collider2D
@@ -54,38 +50,34 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1, gravityScale = 1;
+        public float gravityScale = 1;
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
         internal Vector2 lastVelocity;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        // Force times the step, with a mass of 1.
+        public void AddForce(Vector2 force)
         {
-            velocity += force * (mode == ForceMode2D.Force ? Time.fixedDeltaTime * Time.timeScale : 1) / mass;
+            velocity += force * Time.fixedDeltaTime * Time.timeScale;
         }
         public bool IsSleeping() { return isKinematic || velocity.sqrMagnitude < 0.0001f; }
     }
 
     public class DistanceJoint2D : Behaviour
     {
-        public Rigidbody2D connectedBody;
         public Vector2 connectedAnchor;
-        public float distance = 1;
     }
 
     public struct ContactPoint2D
     {
-        public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
     }
@@ -94,8 +86,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
         public float fraction { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -110,7 +100,6 @@ namespace UnityEngine
             if (!names.Contains(layerName)) names.Add(layerName);
             return names.IndexOf(layerName);
         }
-        public static string LayerToName(int layer) { return layer < names.Count ? names[layer] : ""; }
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
@@ -178,8 +167,6 @@ namespace UnityEngine
                 if (body.constraints == RigidbodyConstraints2D.FreezeAll) body.velocity = Vector2.zero;
                 if (body.isKinematic || body.constraints == RigidbodyConstraints2D.FreezeAll) continue;
                 body.velocity += gravity * body.gravityScale * dt;
-                if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity.x = 0;
-                if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) body.velocity.y = 0;
                 body.lastVelocity = body.velocity;
                 body.transform.position += (Vector3)(body.velocity * dt);
                 foreach (var own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body))
@@ -288,9 +275,8 @@ namespace UnityEngine
             return new Collision2D
             {
                 collider = other,
-                otherCollider = self,
                 relativeVelocity = velocity,
-                contacts = new[] { new ContactPoint2D { point = (Vector2)self.transform.position, normal = normal } }
+                contacts = new[] { new ContactPoint2D { normal = normal } }
             };
         }
 
@@ -302,7 +288,7 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float fraction;
                 if (c is EdgeCollider2D ? Crosses(((EdgeCollider2D)c).World, start, end, out fraction) : Crosses(c.bounds, start, end, out fraction))
-                    hits.Add(new RaycastHit2D { collider = c, fraction = fraction, point = Vector2.Lerp(start, end, fraction), distance = (end - start).magnitude * fraction });
+                    hits.Add(new RaycastHit2D { collider = c, fraction = fraction });
             }
             return hits.OrderBy(h => h.fraction).ToArray();
         }

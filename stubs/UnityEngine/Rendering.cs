@@ -47,7 +47,6 @@ namespace UnityEngine
             offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
         public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
@@ -63,7 +62,6 @@ namespace UnityEngine
         public int sortingOrder;
         Material _material;
         public Material material { get { return _material ?? (_material = new Material((Shader)null) { name = "Default" }); } set { _material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         internal virtual Vector3 Size { get { return Vector3.one; } }
         public Bounds bounds
         {
@@ -78,21 +76,18 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
         internal override Vector3 Size { get { return sprite == null ? Vector3.one : sprite.bounds.size; } }
     }
 
     public class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[2];
-        public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5.4f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         float PixelsPerUnit { get { return Screen.height / (2 * orthographicSize); } }
@@ -129,20 +124,15 @@ namespace UnityEngine
         float[] weights = { 1, 0 };
         string[] states = new string[2];
 
-        // Host's: Unity takes the layers from the controller.
-        public int layerCount { get { return weights.Length; } set { System.Array.Resize(ref weights, value); System.Array.Resize(ref states, value); } }
+        public int layerCount { get { return weights.Length; } }
 
         T Get<T>(string name) { object v; return parameters.TryGetValue(name, out v) ? (T)v : default(T); }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return Get<bool>(name); }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return weights[layerIndex]; }
         public void Play(string stateName, int layer = -1) { states[layer < 0 ? 0 : layer] = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = states[layerIndex] }; }
     }
@@ -160,7 +150,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     }
 
     public class TextAsset : Object

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Graphic : UIBehaviour
     {
-        public Color color = Color.white;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
