@@ -94,11 +94,6 @@ public static class Scenes
         return go;
     }
 
-    public static T Add<T>(GameObject go) where T : Component
-    {
-        return go.AddComponent<T>();
-    }
-
     public static Camera MainCamera(bool follow)
     {
         var go = Make("Main Camera", new Vector3(0, 0, -10), null, typeof(Camera));
