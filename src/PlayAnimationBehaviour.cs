@@ -26,7 +26,7 @@ public class PlayAnimationBehaviour : MonoBehaviour, ICallable
         yield return 0;
     }
 
-    private static IEnumerator StopAnimation()
+    private IEnumerator StopAnimation()
     {
         var animator = SingletonBehaviour<PlayerController>.Instance.animator;
         animator.SetLayerWeight(1, 0.8f);

@@ -80,8 +80,8 @@ public class PlatformGameOtherTests
     public void BasketGameFinishesAfterTheThirdThrowRests()
     {
         var player = Play.Start();
-        var basket = Scenes.Box("Basket", new Vector3(-3, 0, 0), new Vector2(4, 3), "Default", true).AddComponent<BasketGameBehavoiur>();
-        basket.BallForce = new Vector2(0, 200);
+        var basket = Scenes.Box("Basket", new Vector3(-8, 0, 0), new Vector2(20, 3), "Default", true).AddComponent<BasketGameBehavoiur>();
+        basket.BallForce = new Vector2(-120, 230);
         basket.OperationOnFinish = "S[8] = 1";
         Scenes.Flush();
         Play.Do("hold Horizontal 1 30", "press Grab", "wait 30", "press Action");
@@ -91,7 +91,9 @@ public class PlatformGameOtherTests
             Assert.Equal(0, Interpreter.Instance.GetSwitch(8));
             Play.Do("hold Horizontal -1 1", "press Action");
             Assert.Null(player.GrabbingItem());
-            Play.Do("wait 60", "press Grab", "wait 30");
+            Play.Do("wait 60");
+            Assert.Equal(Interpreter.STATE.NONE, Interpreter.Instance.State);
+            Play.Do("hold Horizontal -1 50", "press Grab", "wait 30");
         }
         Assert.Equal(1, Interpreter.Instance.GetSwitch(8));
     }
@@ -143,11 +145,13 @@ public class PlatformGameOtherTests
         Play.Do("hold Horizontal 1 15");
         var first = MaskBehaviour.Current;
         Assert.True(first.transform.position.x > player.transform.position.x);
+        Assert.Equal(player.transform.position.y, first.transform.position.y);
         Play.Do("hold Horizontal -1 1");
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<MaskBehaviour>().Length);
         Assert.True(MaskBehaviour.Current.transform.position.x < player.transform.position.x);
         Engine.Step(40);
         Assert.True(Playing(first.gameObject, "Reverse"));
+        Assert.False(Playing(MaskBehaviour.Current.gameObject, "Reverse"));
         Engine.Step(80);
         Assert.Equal(new[] { MaskBehaviour.Current }, UnityEngine.Object.FindObjectsOfType<MaskBehaviour>());
     }

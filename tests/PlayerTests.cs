@@ -29,6 +29,16 @@ public class PlayerTests
         Play.Do("hold Horizontal 1 30");
         Assert.Equal(-5.5f, player.transform.position.x, 3);
         Assert.Equal(0f, player.animator.GetFloat("Speed"));
+        var slope = Scenes.Make("Slope", Vector3.zero, null, typeof(EdgeCollider2D));
+        slope.layer = LayerMask.NameToLayer("Ground");
+        slope.GetComponent<EdgeCollider2D>().points = new[] { new Vector2(-11, 1.5f), new Vector2(-7, -0.5f) };
+        Scenes.Flush();
+        for (int i = 0; i < 60; i++)
+        {
+            Play.Do(i < 40 ? "hold Horizontal -1 1" : "hold Horizontal 1 1");
+            Assert.IsType<PlayerStateBase>(player.GetState());
+            if (i == 39) Assert.Equal(-0.447f, player.GroundVector.y, 3);
+        }
     }
 
     [Fact]

@@ -11,10 +11,10 @@ public class ScriptedStepTests
     // Runs a coroutine by a dialogue's call step, once the scene has faded in.
     static void Call(string target, string coroutine)
     {
-        Dialogue("Step", "<call object=\"" + target + "\">" + coroutine + "</call>");
+        Dialogue(coroutine, "<call object=\"" + target + "\">" + coroutine + "</call>");
         Scenes.Flush();
         Play.Do("wait 50");
-        DialogueOnMap.StartByName("Step");
+        DialogueOnMap.StartByName(coroutine);
     }
 
     static float Cover()
@@ -120,6 +120,13 @@ public class ScriptedStepTests
         var play = Scenes.Make("Yawn", Vector3.zero).AddComponent<PlayAnimationBehaviour>();
         play.AnimationName = "Yawn";
         play.AnimationTime = 1;
+        Call("Yawn", "StartAnimation");
+        Play.Do("wait 5");
+        Assert.Equal(0f, player.animator.GetLayerWeight(1));
+        Call("Yawn", "StopAnimation");
+        Play.Do("wait 5");
+        Assert.True(player.animator.GetCurrentAnimatorStateInfo(0).IsName("Stand"));
+        Assert.Equal(0.8f, player.animator.GetLayerWeight(1));
         Call("Yawn", "PlayAnimation");
         Play.Do("wait 30");
         Assert.True(player.animator.GetCurrentAnimatorStateInfo(0).IsName("Yawn"));

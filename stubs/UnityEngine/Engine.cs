@@ -308,14 +308,13 @@ namespace UnityEngine
             if (map.TryGetValue(value, out mapped)) return mapped;
             if (value is Material) return new Material((Material)value);
             if (value is Events.UnityEvent) return ((Events.UnityEvent)value).Copy(v => Remap(v, map));
+            // Each copy holds its own arrays and collections, with references into the copy.
             var array = value as Array;
-            if (array != null && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
-            {
-                var copy = (Array)array.Clone();
-                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
-                return copy;
-            }
-            return value;
+            if (array == null && !(value is ICollection && value.GetType().IsGenericType)) return value;
+            var copy = array != null ? array.Clone() : Activator.CreateInstance(value.GetType(), value);
+            var list = copy as IList;
+            if (list != null) for (int i = 0; i < list.Count; i++) list[i] = Remap(list[i], map);
+            return copy;
         }
     }
 

@@ -176,37 +176,46 @@ namespace UnityEngine
             SendContacts(colliders);
         }
 
+        // Puts the pushed side at the contact, and takes the speed into the other away; the
+        // default material's friction (0.4) slows the slide by that speed.
         static void PushOut(Rigidbody2D body, Collider2D own, Collider2D other)
         {
             Bounds a = own.bounds, b = other.bounds;
             var overlap = Overlap(a, b);
             if (overlap.x <= 0 || overlap.y <= 0) return;
             var v = body.velocity;
-            if (other is EdgeCollider2D)
+            var p = body.transform.position;
+            var edge = other as EdgeCollider2D;
+            float depth = edge == null ? 0 : Depth(a, edge, out _);
+            if (edge != null && depth == 0) return;
+            if (edge != null || overlap.y <= overlap.x)
             {
-                float dy = Depth(a, (EdgeCollider2D)other);
-                body.transform.position += new Vector3(0, dy, 0);
-                if (v.y * dy < 0) v.y = 0;
-            }
-            else if (overlap.y <= overlap.x)
-            {
-                float dir = a.center.y >= b.center.y ? 1 : -1;
-                body.transform.position += new Vector3(0, dir * overlap.y, 0);
-                if (v.y * dir < 0) v.y = 0;
+                float dir = edge != null ? Mathf.Sign(depth) : a.center.y >= b.center.y ? 1 : -1;
+                if (edge != null) p.y += depth;
+                else p.y = (dir > 0 ? b.max.y + a.extents.y : b.min.y - a.extents.y) - (a.center.y - p.y);
+                if (v.y * dir < 0) { v.x = Slide(v.x, v.y); v.y = 0; }
             }
             else
             {
                 float dir = a.center.x >= b.center.x ? 1 : -1;
-                body.transform.position += new Vector3(dir * overlap.x, 0, 0);
-                if (v.x * dir < 0) v.x = 0;
+                p.x = (dir > 0 ? b.max.x + a.extents.x : b.min.x - a.extents.x) - (a.center.x - p.x);
+                if (v.x * dir < 0) { v.y = Slide(v.y, v.x); v.x = 0; }
             }
+            body.transform.position = p;
             body.velocity = v;
         }
 
-        // How far along y a box must move to leave an edge: up where its centre is above the line.
-        static float Depth(Bounds box, EdgeCollider2D edge)
+        static float Slide(float along, float into)
+        {
+            return Mathf.Sign(along) * Mathf.Max(Mathf.Abs(along) - 0.4f * Mathf.Abs(into), 0);
+        }
+
+        // How far along y a box must move to leave an edge: up where its centre is above the line;
+        // along is the direction of the line there.
+        static float Depth(Bounds box, EdgeCollider2D edge, out Vector2 along)
         {
             float push = 0;
+            along = Vector2.right;
             var p = edge.World;
             for (int i = 1; i < p.Length; i++)
             {
@@ -215,18 +224,20 @@ namespace UnityEngine
                 if (x0 > x1 || a.x == b.x) continue;
                 float y0 = a.y + (b.y - a.y) * (x0 - a.x) / (b.x - a.x), y1 = a.y + (b.y - a.y) * (x1 - a.x) / (b.x - a.x);
                 float d = box.center.y >= (y0 + y1) / 2 ? Mathf.Max(Mathf.Max(y0, y1) - box.min.y, 0) : Mathf.Min(Mathf.Min(y0, y1) - box.max.y, 0);
-                if (Mathf.Abs(d) > Mathf.Abs(push)) push = d;
+                if (Mathf.Abs(d) > Mathf.Abs(push)) { push = d; along = (b - a).normalized; }
             }
             return push;
         }
 
-        // Where one side is an edge, whether the other's box reaches its line.
-        static bool Touches(Collider2D a, Collider2D b)
+        // Where one side is an edge, how far the other's box reaches over its line (zero where it
+        // doesn't), and the line's direction there.
+        static float Reach(Collider2D a, Collider2D b, out Vector2 along)
         {
             var edge = a as EdgeCollider2D ?? b as EdgeCollider2D;
-            if (edge == null) return true;
+            along = Vector2.right;
+            if (edge == null) return 1;
             var box = (edge == a ? b : a).bounds;
-            return Depth(new Bounds(box.center, box.size + Vector3.one * 2 * Touch), edge) != 0;
+            return Depth(new Bounds(box.center, box.size + Vector3.one * 2 * Touch), edge, out along);
         }
 
         static void SendContacts(List<Collider2D> colliders)
@@ -238,7 +249,7 @@ namespace UnityEngine
                     Collider2D a = colliders[i], b = colliders[j];
                     if ((a.attachedRigidbody == null && b.attachedRigidbody == null) || !Interact(a, b)) continue;
                     var overlap = Overlap(a.bounds, b.bounds);
-                    if (overlap.x >= -Touch && overlap.y >= -Touch && Touches(a, b)) now[Pair(a, b)] = a.isTrigger || b.isTrigger;
+                    if (overlap.x >= -Touch && overlap.y >= -Touch && Reach(a, b, out _) != 0) now[Pair(a, b)] = a.isTrigger || b.isTrigger;
                 }
             foreach (var pair in contacts.Keys.ToList())
             {
@@ -269,7 +280,11 @@ namespace UnityEngine
         {
             Bounds a = self.bounds, b = other.bounds;
             var overlap = Overlap(a, b);
-            var normal = overlap.y <= overlap.x ? new Vector2(0, a.center.y >= b.center.y ? 1 : -1) : new Vector2(a.center.x >= b.center.x ? 1 : -1, 0);
+            Vector2 along;
+            float depth = Reach(self, other, out along);
+            // Towards self: off an edge, square to its line.
+            var normal = self is EdgeCollider2D || other is EdgeCollider2D ? new Vector2(-along.y, along.x) * Mathf.Sign(self is EdgeCollider2D ? -depth : depth)
+                : overlap.y <= overlap.x ? new Vector2(0, a.center.y >= b.center.y ? 1 : -1) : new Vector2(a.center.x >= b.center.x ? 1 : -1, 0);
             Rigidbody2D selfBody = self.attachedRigidbody, otherBody = other.attachedRigidbody;
             var velocity = (selfBody == null ? Vector2.zero : selfBody.lastVelocity) - (otherBody == null ? Vector2.zero : otherBody.lastVelocity);
             return new Collision2D

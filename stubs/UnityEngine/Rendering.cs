@@ -133,6 +133,7 @@ namespace UnityEngine
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
+        public float GetLayerWeight(int layerIndex) { return weights[layerIndex]; }
         public void Play(string stateName, int layer = -1) { states[layer < 0 ? 0 : layer] = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = states[layerIndex] }; }
     }
