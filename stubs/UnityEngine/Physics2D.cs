@@ -1,7 +1,7 @@
 /*
  * Plain stand-in of Unity's 2D physics (Unity cannot run here): box and edge colliders, bodies with
- * velocity, gravity and forces, pushing dynamic bodies out of solid colliders, trigger and
- * collision messages, ignored pairs, layers and line casts.
+ * velocity, gravity and forces, pushing dynamic bodies out of solid colliders with friction,
+ * trigger and collision messages, ignored pairs, layers and line casts.
  */
 using System;
 using System.Collections.Generic;
