@@ -185,14 +185,16 @@ namespace UnityEngine
             if (overlap.x <= 0 || overlap.y <= 0) return;
             var v = body.velocity;
             var p = body.transform.position;
-            var edge = other as EdgeCollider2D;
-            float depth = edge == null ? 0 : Depth(a, edge, out _);
-            if (edge != null && depth == 0) return;
-            if (edge != null || overlap.y <= overlap.x)
+            if (other is EdgeCollider2D)
             {
-                float dir = edge != null ? Mathf.Sign(depth) : a.center.y >= b.center.y ? 1 : -1;
-                if (edge != null) p.y += depth;
-                else p.y = (dir > 0 ? b.max.y + a.extents.y : b.min.y - a.extents.y) - (a.center.y - p.y);
+                float dy = Depth(a, (EdgeCollider2D)other, out _);
+                p.y += dy;
+                if (v.y * dy < 0) { v.x = Slide(v.x, v.y); v.y = 0; }
+            }
+            else if (overlap.y <= overlap.x)
+            {
+                float dir = a.center.y >= b.center.y ? 1 : -1;
+                p.y = (dir > 0 ? b.max.y + a.extents.y : b.min.y - a.extents.y) - (a.center.y - p.y);
                 if (v.y * dir < 0) { v.x = Slide(v.x, v.y); v.y = 0; }
             }
             else
