@@ -40,6 +40,8 @@ public class BullyMinigameBehaviour : MonoBehaviour {
     void Update()
     {
         UpdateState();
+        if (State == StateMachine.End || State == StateMachine.EndDead)
+            return;
         if (Hits >= 3)
         {
             Evaluator.EvalOperation(OperationOnWin, 0);
@@ -109,6 +111,7 @@ public class BullyMinigameBehaviour : MonoBehaviour {
             case StateMachine.EndDead:
                 animator.Play("Dead");
                 StopAllCoroutines();
+                CancelInvoke();
                 CurrentAction = null;
                 break;
         }

@@ -34,7 +34,7 @@ public class FallingPlatformBehaviour : MonoBehaviour
 
     void OnCollisionExit2D(Collision2D collision)
     {
-        if (collision.gameObject.layer == LayerMask.NameToLayer("Player"))
+        if (collision.gameObject.layer == LayerMask.NameToLayer("Player") && GetComponent<Collider2D>().enabled)
         {
             StopAllCoroutines();
         }

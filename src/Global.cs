@@ -23,7 +23,7 @@ public class Global<T> : MonoBehaviour where T : Component {
 		DontDestroyOnLoad(gameObject);
 		if(Global<T>._instance == null){
 			Global<T>._instance = this as T;
-		}else{
+		}else if(Global<T>._instance != this){
 			Destroy(gameObject);
 		}
 	}

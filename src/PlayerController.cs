@@ -253,7 +253,7 @@ public class PlayerController : SingletonBehaviour<PlayerController>
         return State;
     }
 
-    public Vector3 FootPosition { get { return transform.position - 0.1f * Vector3.down; } }
+    public Vector3 FootPosition { get { return transform.position + 0.1f * Vector3.down; } }
 
     public void SetAction(PlayerAction newAction)
     {

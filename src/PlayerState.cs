@@ -30,9 +30,7 @@ public abstract class AbstractState<T> where T : Component
     public void Change(AbstractState<T> newState)
     {
         OnDestroy();
-        // SetState happens at once, but the old state's Update keeps running. Pressing Jump while
-        // not grounded therefore creates a jumping state and then replaces it with falling in the
-        // same frame.
+        // SetState happens at once, but the old state's Update keeps running.
         subject.SendMessage("SetState", newState);
     }
 
@@ -60,7 +58,7 @@ public class PlayerState : AbstractState<PlayerController>
 
     public override void Update()
     {
-        if (IControl.GetButtonDown("Jump"))
+        if (IControl.GetButtonDown("Jump") && subject.grounded)
         {
             Change(new PlayerStateJumping(subject));
         }

@@ -31,6 +31,7 @@ public class SaveGame  {
 		public override void Save(SaveGame savegame){
 			XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
 			XmlWriterSettings settings = DefaultSettings;
+			settings.CloseOutput = true;
 			FileStream stream = File.Create(key + FILE_EXTENSION);
 			using (XmlWriter writer = XmlWriter.Create(stream, settings)) {
 				serializer.Serialize(writer, savegame);
@@ -42,7 +43,7 @@ public class SaveGame  {
 		
 		public override SaveGame Load(){
 			XmlSerializer deserializer = new XmlSerializer(typeof(SaveGame));
-			FileStream reader = new FileStream(key + FILE_EXTENSION, FileMode.Open);
+			FileStream reader = new FileStream(key + FILE_EXTENSION, FileMode.Open, FileAccess.Read);
 			SaveGame savegame = deserializer.Deserialize(XmlReader.Create(reader, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit })) as SaveGame;
 			reader.Close ();
 			return savegame;

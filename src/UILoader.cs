@@ -35,7 +35,8 @@ public class UILoader : MonoBehaviour
         CreateGameObject(Menu, parent.transform);
         CreateGameObject(Icons, parent.transform);
 
-        DontDestroyOnLoad(parent);
+        if (Application.isPlaying)
+            DontDestroyOnLoad(parent);
     }
 
     GameObject CreateGameObject(GameObject prefab, Transform parent)

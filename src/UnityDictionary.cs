@@ -32,7 +32,7 @@ public class UnityDictionary<TKey, TValue> : ISerializationCallbackReceiver {
 
     for(int index = 0; index < keys.Count; ++index) {
       lock (_Padlock) {
-        dic.Add(keys[index], values[index]);
+        dic[keys[index]] = values[index];
         }
     }
   }

@@ -21,7 +21,7 @@ public class UnityXmlSerializable
         {
             using (var writer = System.Xml.XmlWriter.Create(stream, this.WriterSettings))
             {
-                serializer.Serialize(stream, this);
+                serializer.Serialize(writer, this);
             }
         }
     }
@@ -29,7 +29,7 @@ public class UnityXmlSerializable
     public static T Load<T>(string path) where T : UnityXmlSerializable
     {
         var serializer = new XmlSerializer(typeof(T));
-        using (var stream = new FileStream(path, FileMode.Open))
+        using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read))
         {
             return serializer.Deserialize(stream) as T;
         }

@@ -201,6 +201,11 @@ public class DialogueTests
     [Fact]
     public void InterpreterRaisesStateChangedAndConvertsCoordinates()
     {
+        Engine.Clear();
+        var scene = Scenes.Make("Interpreter", Vector3.zero, null, typeof(InsideOutsideHouse), typeof(Interpreter));
+        Scenes.Flush();
+        Engine.Step();
+        Assert.Same(scene.GetComponent<Interpreter>(), Interpreter.Instance);
         Play.Start();
         var interpreter = Interpreter.Instance;
         int changes = 0;

@@ -119,9 +119,12 @@ public class PlatformGameOtherTests
         Scenes.Box("Wall", new Vector3(24, 0, 0), new Vector2(0.5f, 3), "Wall");
         Scenes.Flush();
         player.transform.position = new Vector3(20, 4.1f, 0);
-        Engine.Step(1000);
+        for (int i = 0; i < 1000 && Interpreter.Instance.GetSwitch(9) == 0; i++) Engine.Step();
         Assert.Equal(1, Interpreter.Instance.GetSwitch(9));
         Assert.True(Playing(bully, "Dead"));
+        Interpreter.Instance.SetSwitch(9, 0);
+        Engine.Step(200);
+        Assert.Equal(0, Interpreter.Instance.GetSwitch(9));
     }
 
     [Fact]
@@ -133,6 +136,9 @@ public class PlatformGameOtherTests
         Engine.Step(900);
         Assert.Equal(1, Interpreter.Instance.GetSwitch(10));
         Assert.Equal(0, Interpreter.Instance.GetSwitch(9));
+        Interpreter.Instance.SetSwitch(10, 0);
+        Engine.Step();
+        Assert.Equal(0, Interpreter.Instance.GetSwitch(10));
     }
 
     [Fact]
@@ -265,6 +271,7 @@ public class PlatformGameOtherTests
         var copy = JsonUtility.FromJson<UnityDictionary<string, int>>(JsonUtility.ToJson(dictionary));
         Assert.Equal(dictionary.dic, copy.dic);
         Assert.ThrowsAny<Exception>(() => JsonUtility.FromJson<UnityDictionary<string, int>>("{\"keys\":[\"a\"],\"values\":[]}"));
+        Assert.Equal(2, JsonUtility.FromJson<UnityDictionary<string, int>>("{\"keys\":[\"a\",\"a\",\"b\"],\"values\":[1,2,3]}").dic.Count);
     }
 
     public class Note : UnityXmlSerializable

@@ -316,5 +316,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { Engine.coroutines.Remove(routine); }
         public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time }); }
+        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
     }
 }

@@ -256,7 +256,7 @@ namespace UnityEngine
             foreach (var pair in contacts.Keys.ToList())
             {
                 Collider2D a = pair.Item1, b = pair.Item2;
-                if (!now.ContainsKey(pair) && a.enabled && b.enabled && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy && Interact(a, b))
+                if (!now.ContainsKey(pair) && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy && Interact(a, b))
                     Message(a, b, contacts[pair], "Exit");
             }
             foreach (var pair in now.Keys)
