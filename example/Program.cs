@@ -87,11 +87,11 @@ public static class Program
     public static string Screen()
     {
         var parts = new System.Collections.Generic.List<string> { SceneManager.GetActiveScene().name };
-        var cover = SingletonBehaviour<Cover>.Instance;
+        var cover = Cover.Instance;
         if (cover != null) parts.Add("cover " + cover.GetComponent<Renderer>().material.color.a.ToString("0.00"));
         foreach (var button in UnityEngine.Object.FindObjectsOfType<MainMenu>())
             parts.Add("[" + button.name.Replace("(Clone)", "") + (button.Selector.activeSelf ? "*" : "") + "]");
-        var player = SingletonBehaviour<PlayerController>.Instance;
+        var player = PlayerController.Instance;
         if (player != null && player.GetState() != null)
         {
             var p = player.transform.position;

@@ -19,7 +19,7 @@ public class BasketGameBehavoiur : MonoBehaviour, IActionSubject
             if (GetGameObject() != null)
             {
                 itemInHand = true;
-                SingletonBehaviour<PlayerController>.Instance.SetAction(GenerateAction());
+                PlayerController.Instance.SetAction(GenerateAction());
             }     
         }       
     }
@@ -30,12 +30,12 @@ public class BasketGameBehavoiur : MonoBehaviour, IActionSubject
         {
             if (GetGameObject() != null && !itemInHand)
             {                
-                SingletonBehaviour<PlayerController>.Instance.SetAction(GenerateAction());
+                PlayerController.Instance.SetAction(GenerateAction());
                 itemInHand = true;
             }
             else if (GetGameObject() == null && itemInHand)
             {
-                SingletonBehaviour<PlayerController>.Instance.UnsetAction(typeof(CurrentAction));
+                PlayerController.Instance.UnsetAction(typeof(CurrentAction));
                 itemInHand = false;
             }
         }
@@ -46,20 +46,20 @@ public class BasketGameBehavoiur : MonoBehaviour, IActionSubject
     {
         if (collider.CompareTag("Player"))
         {            
-            SingletonBehaviour<PlayerController>.Instance.UnsetAction(typeof(CurrentAction));
+            PlayerController.Instance.UnsetAction(typeof(CurrentAction));
             itemInHand = false;
         }
     }
 
     public void Do()
     {
-        if (SingletonBehaviour<PlayerController>.Instance.FacingLeft)
+        if (PlayerController.Instance.FacingLeft)
         {
             GameObject ball = GetGameObject();
             ball.SendMessage("Drop");
-            SingletonBehaviour<PlayerController>.Instance.UnsetGrabAction();
+            PlayerController.Instance.UnsetGrabAction();
             ball.GetComponent<Rigidbody2D>().AddForce(BallForce);
-            SingletonBehaviour<PlayerController>.Instance.UnsetAction(typeof(CurrentAction));
+            PlayerController.Instance.UnsetAction(typeof(CurrentAction));
             itemInHand = false;
             ThrowCount++;
 
@@ -83,12 +83,12 @@ public class BasketGameBehavoiur : MonoBehaviour, IActionSubject
 
     public GameObject GetGameObject()
     {
-        return SingletonBehaviour<PlayerController>.Instance.GrabbingItem();
+        return PlayerController.Instance.GrabbingItem();
     }
 
     private PlayerAction GenerateAction()
     {
-        return new CurrentAction(SingletonBehaviour<PlayerController>.Instance, this)
+        return new CurrentAction(PlayerController.Instance, this)
         {
             Message = "talk",
         };

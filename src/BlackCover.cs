@@ -14,7 +14,7 @@ public class BlackCover : Cover {
 	// Use this for initialization
 	void Start () {
 		_renderer = GetComponent<Renderer>();
-		Global<Interpreter>.Instance.StateChanged += StateChanged;
+		Interpreter.Instance.StateChanged += StateChanged;
 
 		_renderer.transform.localScale = new Vector3(1920f, 1080f, 1f);
 		_renderer.material.color = new Color(0,0,0,0);
@@ -28,7 +28,7 @@ public class BlackCover : Cover {
 	}
 	
 	void OnDestroy () {
-		Global<Interpreter>.Instance.StateChanged -= StateChanged;
+		Interpreter.Instance.StateChanged -= StateChanged;
 	}
 
 	public IEnumerator FadeInWithDelay(){
@@ -58,7 +58,7 @@ public class BlackCover : Cover {
 
 	private bool opened = false;
 	public void StateChanged(object sender, System.EventArgs args){
-		if(Global<Interpreter>.Instance.State == Interpreter.STATE.MENU){
+		if(Interpreter.Instance.State == Interpreter.STATE.MENU){
 			_renderer.material.color = new Color(0,0,0,0.5f);
 			_renderer.sortingOrder = 10000;
 			opened = true;

@@ -25,7 +25,7 @@ public class BreakingPlatformBehaviour : MonoBehaviour
         if (collision.relativeVelocity.magnitude <= 1) return;
 
         jumpsCount += 1;
-        Global<MusicManager>.Instance.PlaySound(soundName, false, 0.2f);
+        MusicManager.Instance.PlaySound(soundName, false, 0.2f);
 
         if (CallbackMethod != string.Empty)
         {
@@ -39,6 +39,6 @@ public class BreakingPlatformBehaviour : MonoBehaviour
 
         Evaluator.EvalOperation(Condition, 0);
 
-        Global<Interpreter>.Instance.ForceRefresh();
+        Interpreter.Instance.ForceRefresh();
     }
 }

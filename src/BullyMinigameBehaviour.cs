@@ -139,7 +139,7 @@ public class BullyMinigameBehaviour : MonoBehaviour {
 
     private void UpdateFlip()
     {
-        PlayerController player = SingletonBehaviour<PlayerController>.Instance;
+        PlayerController player = PlayerController.Instance;
         if (player.transform.position.x > transform.position.x)
         {
             FacingLeft = false;

@@ -33,7 +33,7 @@ public class CreditsBehaviour : MonoBehaviour {
     IEnumerator Finish()
     {
         yield return new WaitForSeconds(5);
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1));
+        yield return StartCoroutine(Cover.Instance.FadeIn(1));
         SceneManager.LoadScene("TitleScreen");
     }
 

@@ -6,18 +6,18 @@ public class DestroyGrabbingItemBehavoiur : MonoBehaviour, ICallable
 {
     private IEnumerator DestroyItem()
     {
-        GameObject item = SingletonBehaviour<PlayerController>.Instance.GrabbingItem();
+        GameObject item = PlayerController.Instance.GrabbingItem();
 
         if (item != null)
         {
             item.SendMessage("Drop");
-            SingletonBehaviour<PlayerController>.Instance.UnsetGrabAction();
+            PlayerController.Instance.UnsetGrabAction();
         }
 
         yield return 0;
 
         Destroy(item);
-        SingletonBehaviour<PlayerController>.Instance.UnsetGrabAction();
+        PlayerController.Instance.UnsetGrabAction();
     }
 
     #region ICallable

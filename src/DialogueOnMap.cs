@@ -36,7 +36,7 @@ public class DialogueOnMap : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D collider)
     {
-        if (collider.CompareTag("Player") && !Global<Interpreter>.Instance.Idling && Evaluator.EvalConditions(Condition, EventID))
+        if (collider.CompareTag("Player") && !Interpreter.Instance.Idling && Evaluator.EvalConditions(Condition, EventID))
         {
             StartDialogue();
         }
@@ -44,7 +44,7 @@ public class DialogueOnMap : MonoBehaviour
 
     void StartDialogue()
     {
-        Global<Interpreter>.Instance.State = Interpreter.STATE.EVENT;
+        Interpreter.Instance.State = Interpreter.STATE.EVENT;
         StartCoroutine(RunScript());
     }
 
@@ -56,12 +56,12 @@ public class DialogueOnMap : MonoBehaviour
             yield return StartCoroutine(RunStep(step));
         }
 
-        Global<Interpreter>.Instance.State = Interpreter.STATE.NONE;
+        Interpreter.Instance.State = Interpreter.STATE.NONE;
     }
 
     IEnumerator RunStep(XmlElement step)
     {
-        MessageFacade messages = SingletonBehaviour<MessageFacade>.Instance;
+        MessageFacade messages = MessageFacade.Instance;
         switch (step.Name)
         {
             case "message":
@@ -82,7 +82,7 @@ public class DialogueOnMap : MonoBehaviour
                 break;
             case "operation":
                 Evaluator.EvalOperation(step.InnerText, EventID);
-                Global<Interpreter>.Instance.ForceRefresh();
+                Interpreter.Instance.ForceRefresh();
                 break;
             default:
                 Debug.LogWarningFormat("There is no dialogue step {0}!", step.Name);
@@ -110,7 +110,7 @@ public class DialogueOnMap : MonoBehaviour
                 Evaluator.EvalOperation(option.GetAttribute("operation"), EventID);
             }
         }
-        Global<Interpreter>.Instance.ForceRefresh();
+        Interpreter.Instance.ForceRefresh();
     }
 
     IEnumerator Call(GameObject target, string name)

@@ -42,8 +42,8 @@ public abstract class Door : MonoBehaviour, IActionSubject
         CurrentBuilding.Enabled = true;
 
        
-        Global<Interpreter>.Instance.SetSwitch(1, 1);
-        Global<Interpreter>.Instance.ForceRefresh();
+        Interpreter.Instance.SetSwitch(1, 1);
+        Interpreter.Instance.ForceRefresh();
 
     }
 
@@ -52,8 +52,8 @@ public abstract class Door : MonoBehaviour, IActionSubject
         CurrentBuilding.Enabled = false;
 
        
-        Global<Interpreter>.Instance.SetSwitch(1, 0);
-        Global<Interpreter>.Instance.ForceRefresh();
+        Interpreter.Instance.SetSwitch(1, 0);
+        Interpreter.Instance.ForceRefresh();
 
     }
     #region IActionSubject
@@ -65,6 +65,6 @@ public abstract class Door : MonoBehaviour, IActionSubject
 
     protected static bool IsInside()
     {
-        return Global<Interpreter>.Instance.GetSwitch(1) > 0;
+        return Interpreter.Instance.GetSwitch(1) > 0;
     }
 }

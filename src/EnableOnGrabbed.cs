@@ -13,7 +13,7 @@ public class EnableOnGrabbed : MonoBehaviour {
 	}
 	
 	private void Update () {
-        bool enable = SingletonBehaviour<PlayerController>.Instance.GrabbingItem() != null || SingletonBehaviour<GrabActionTip>.Instance.Enabled;
+        bool enable = PlayerController.Instance.GrabbingItem() != null || GrabActionTip.Instance.Enabled;
 	   image.enabled = enable;
 	   button.enabled = enable;
 	}

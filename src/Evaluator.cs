@@ -80,7 +80,7 @@ public static class Evaluator {
 	}
 
 	private static int Get(string kind, int key, int eventId){
-		Interpreter interpreter = Global<Interpreter>.Instance;
+		Interpreter interpreter = Interpreter.Instance;
 		switch(kind){
 		case "S": return interpreter.GetSwitch(key);
 		case "V": return interpreter.GetVariable(key);
@@ -89,7 +89,7 @@ public static class Evaluator {
 	}
 
 	private static void Set(string kind, int key, int eventId, int value){
-		Interpreter interpreter = Global<Interpreter>.Instance;
+		Interpreter interpreter = Interpreter.Instance;
 		switch(kind){
 		case "S": interpreter.SetSwitch(key, value); break;
 		case "V": interpreter.SetVariable(key, value); break;

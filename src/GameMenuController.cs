@@ -12,13 +12,13 @@ public class GameMenuController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        if (Global<Interpreter>.Instance.Idling)
+        if (Interpreter.Instance.Idling)
         {
             return;
         }
 		if(IControl.GetButtonDown("Cancel")){
 			MenuObject.SetActive(true);
-			Global<Interpreter>.Instance.State = Interpreter.STATE.MENU;
+			Interpreter.Instance.State = Interpreter.STATE.MENU;
 		}else{
 			Close();
 		}
@@ -26,14 +26,14 @@ public class GameMenuController : MonoBehaviour {
 
 	public void Close(){
 		MenuObject.SetActive(false);
-		Global<Interpreter>.Instance.State = Interpreter.STATE.NONE;
+		Interpreter.Instance.State = Interpreter.STATE.NONE;
 	}
 	public void BackToTitles(){
 		FindObjectOfType<EventSystem>().enabled = false;
 		StartCoroutine(ToTitles());
 	}
 	private IEnumerator ToTitles(){
-		yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1f, true));
+		yield return StartCoroutine(Cover.Instance.FadeIn(1f, true));
 		SceneManager .LoadScene("TitleScreen");
 	}
 }

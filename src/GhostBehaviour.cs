@@ -16,7 +16,7 @@ public class GhostBehaviour : MonoBehaviour
     {
         if (!chasing) return;
 
-        Vector3 target = SingletonBehaviour<PlayerController>.Instance.transform.position;
+        Vector3 target = PlayerController.Instance.transform.position;
         target.z = transform.position.z;
         transform.position = Vector3.MoveTowards(transform.position, target, Speed * Time.deltaTime);
     }

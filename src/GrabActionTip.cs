@@ -10,14 +10,14 @@ public class GrabActionTip : BaseActionTip<GrabActionTip> {
 	protected override void Start ()
 	{
 		base.Start ();
-		Global<Interpreter>.Instance.StateChanged += HandleStateChanged;
+		Interpreter.Instance.StateChanged += HandleStateChanged;
 	}
 
 	private static readonly Vector3 AVOID_COVER_OFFSET = Vector3.up;
 
 	void OnDestroy ()
 	{
-		Global<Interpreter>.Instance.StateChanged -= HandleStateChanged;
+		Interpreter.Instance.StateChanged -= HandleStateChanged;
 	}
 	
 	protected override void UpdateSubject(){
@@ -32,6 +32,6 @@ public class GrabActionTip : BaseActionTip<GrabActionTip> {
 
 	void HandleStateChanged (object sender, EventArgs e)
 	{
-		imageComponent.GetComponentInParent<Canvas>().enabled = !Global<Interpreter>.Instance.Idling;
+		imageComponent.GetComponentInParent<Canvas>().enabled = !Interpreter.Instance.Idling;
 	}
 }

@@ -36,25 +36,25 @@ public class GrabbableItem : MonoBehaviour, IGrabbable {
 
 	private void OnTriggerEnter2D(Collider2D coll) {
     if (coll.gameObject.CompareTag ("Player")) {
-      SingletonBehaviour<PlayerController>.Instance.SetGrabAction(GenerateAction());
+      PlayerController.Instance.SetGrabAction(GenerateAction());
     }
   }
 
 	private void OnTriggerStay2D(Collider2D coll) {
 		if (coll.gameObject.CompareTag ("Player")) {
-			SingletonBehaviour<PlayerController>.Instance.SetGrabAction(GenerateAction());
+			PlayerController.Instance.SetGrabAction(GenerateAction());
 		}
 	}
 
   private void OnTriggerExit2D(Collider2D coll) {
     if (coll.gameObject.CompareTag ("Player")) {
-      SingletonBehaviour<PlayerController>.Instance.UnsetGrabAction(GenerateAction());
+      PlayerController.Instance.UnsetGrabAction(GenerateAction());
     }
   }
 
 	private void LateUpdate() {
 		if (Grabbing) {
-			var player = SingletonBehaviour<PlayerController>.Instance;
+			var player = PlayerController.Instance;
 			if (player.GetState().GetType() == typeof(PlayerStateBase)) {
 				transform.localPosition = basePosition;
 			} else {
@@ -70,7 +70,7 @@ public class GrabbableItem : MonoBehaviour, IGrabbable {
 		if (action == null) {
 			var key = "item_"+(ItemID+1);
 			action = new GrabAction(
-				SingletonBehaviour<PlayerController>.Instance,
+				PlayerController.Instance,
 				this,
 				new[] { key });
 			action.Message = PickMessage;
@@ -81,7 +81,7 @@ public class GrabbableItem : MonoBehaviour, IGrabbable {
 	public void Grab(GameObject keeper) {
 		Grabbing = true;
 
-		Global<Interpreter>.Instance.SetVariable(2 /* Inventory obj ID */, ItemID);
+		Interpreter.Instance.SetVariable(2 /* Inventory obj ID */, ItemID);
 		_rigidBody2D.isKinematic = true;
 
 		originalParent = transform.parent;
@@ -89,25 +89,25 @@ public class GrabbableItem : MonoBehaviour, IGrabbable {
 		transform.localPosition = basePosition;
 
 		GetComponent<InsideOutsideHouse>().ForcedActive = true;
-		Global<Interpreter>.Instance.ForceRefresh();
+		Interpreter.Instance.ForceRefresh();
 	}
 
 	public void Drop() {
 		Grabbing = false;
 
-		Global<Interpreter>.Instance.SetVariable(2 /* Inventory obj ID */, -1);
+		Interpreter.Instance.SetVariable(2 /* Inventory obj ID */, -1);
 		GetComponent<Rigidbody2D>().isKinematic = false;
 
 		transform.localPosition = new Vector3(0, 0, 0);
 		Utilities.SetParent(transform, originalParent);
 
-		SingletonBehaviour<PlayerController>.Instance.SetGrabAction(GenerateAction());
+		PlayerController.Instance.SetGrabAction(GenerateAction());
 
 		var ioHouse = GetComponent<InsideOutsideHouse>();
 		ioHouse.ForcedActive = false;
-		ioHouse.Inside = Global<Interpreter>.Instance.GetSwitch(1 /* Inside sprite */) > 0;
+		ioHouse.Inside = Interpreter.Instance.GetSwitch(1 /* Inside sprite */) > 0;
 
-		Global<Interpreter>.Instance.ForceRefresh();
+		Interpreter.Instance.ForceRefresh();
 	}
 
 }

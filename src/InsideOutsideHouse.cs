@@ -10,11 +10,11 @@ public class InsideOutsideHouse : MonoBehaviour {
     UpdateInsideOutside();
     
     // Update rendering of sprites when state is changed
-    Global<Interpreter>.Instance.StateChanged += HandleStateChanged;
+    Interpreter.Instance.StateChanged += HandleStateChanged;
   }
 
   private void OnDestroy () {
-    Global<Interpreter>.Instance.StateChanged -= HandleStateChanged;
+    Interpreter.Instance.StateChanged -= HandleStateChanged;
   }
 
   void HandleStateChanged (object sender, System.EventArgs e) {
@@ -48,13 +48,13 @@ public class InsideOutsideHouse : MonoBehaviour {
 
   public static bool IsWorldInside {
     get {
-      return Global<Interpreter>.Instance.GetSwitch(1 /* Inside sprite */) > 0;
+      return Interpreter.Instance.GetSwitch(1 /* Inside sprite */) > 0;
     }
   }
 
   void IgnoreAll (bool value) {
     // ignore player collision and Fall
-    var player = SingletonBehaviour<PlayerController>.Instance.GetComponent<Collider2D>();
+    var player = PlayerController.Instance.GetComponent<Collider2D>();
     foreach (var collider in GetComponentsInChildren<Collider2D>()) {
       Physics2D.IgnoreCollision(player, collider, value);
     }

@@ -65,12 +65,12 @@ public class MainMenu : MonoBehaviour {
 		switch (ActionToDo)
 		{
 			case ActionType.Start:
-				Global<Interpreter>.Instance.Reset();
+				Interpreter.Instance.Reset();
 				SceneManager.LoadScene("Day1");
 				break;
 			case ActionType.Continue:
             	SaveGame savegame = SaveGame.Load();
-				Global<Interpreter>.Instance.SoftReset();
+				Interpreter.Instance.SoftReset();
 				SceneManager.LoadScene(savegame.ApplySave());
 				break;
 			case ActionType.Exit:

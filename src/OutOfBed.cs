@@ -9,7 +9,7 @@ public class OutOfBed : MonoBehaviour {
     {
         if (collider.CompareTag("Player"))
         {
-            PlayerController player = SingletonBehaviour<PlayerController>.Instance;
+            PlayerController player = PlayerController.Instance;
             if (!done && player.GetState().GetType() == typeof(PlayerStateClimbing))
             {
                 done = true;
@@ -22,7 +22,7 @@ public class OutOfBed : MonoBehaviour {
     IEnumerator JumpOut()
     {
         yield return new WaitForSeconds(0.5f);
-        var player = SingletonBehaviour<PlayerController>.Instance;
+        var player = PlayerController.Instance;
         var constraints = player._rigidBody2D.constraints;        
         player._rigidBody2D.constraints = RigidbodyConstraints2D.FreezeAll;    
         var options = iTween.Hash("path", iTweenPath.GetPath("BabyJump"), "easeType", iTween.EaseType.linear, "time", 1f);

@@ -11,19 +11,19 @@ public class PajamaBehaviour : MonoBehaviour, ICallable
     
     private IEnumerator Pajamize()
     {
-        yield return StartCoroutine(SingletonBehaviour<PlayerController>.Instance.MoveBy(Movement));
+        yield return StartCoroutine(PlayerController.Instance.MoveBy(Movement));
 
         yield return new WaitForSeconds(1);
 
-        SingletonBehaviour<PlayerController>.Instance.Flip();
+        PlayerController.Instance.Flip();
 
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1));
+        yield return StartCoroutine(Cover.Instance.FadeIn(1));
         
-        SingletonBehaviour<PlayerController>.Instance.animator.runtimeAnimatorController = CorrectAnimator;
+        PlayerController.Instance.animator.runtimeAnimatorController = CorrectAnimator;
         Destroy(GameObject.Find("zaino"));
 
         yield return new WaitForSeconds(1);
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeOut(1));
+        yield return StartCoroutine(Cover.Instance.FadeOut(1));
         
     }
 

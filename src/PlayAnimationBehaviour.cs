@@ -18,7 +18,7 @@ public class PlayAnimationBehaviour : MonoBehaviour, ICallable
     private IEnumerator StartAnimation()
     {
 
-        var animator = SingletonBehaviour<PlayerController>.Instance.animator;
+        var animator = PlayerController.Instance.animator;
 
         animator.Play(AnimationName);
         animator.SetLayerWeight(1, 0.0f);
@@ -28,7 +28,7 @@ public class PlayAnimationBehaviour : MonoBehaviour, ICallable
 
     private IEnumerator StopAnimation()
     {
-        var animator = SingletonBehaviour<PlayerController>.Instance.animator;
+        var animator = PlayerController.Instance.animator;
         animator.SetLayerWeight(1, 0.8f);
         animator.Play("Stand");
         yield return 0;

@@ -103,7 +103,7 @@ public class SaveGame  {
 
 	//Returns SceneName
 	public string ApplySave(){
-		Global<Interpreter>.Instance.SetData(map_data);
+		Interpreter.Instance.SetData(map_data);
 		return scene_name;
 	}
 
@@ -117,7 +117,7 @@ public class SaveGame  {
 
 	public static void Save(string scene_name){
 		SaveGame save = new SaveGame();
-		save.map_data = Global<Interpreter>.Instance.GetData();
+		save.map_data = Interpreter.Instance.GetData();
 		save.scene_name = scene_name;
 		CurrentStrategy.Save(save);
 	}

@@ -13,18 +13,18 @@ public class SideDoor : Door {
 
   private void OnTriggerEnter2D (Collider2D collider) {
     if (collider.gameObject.CompareTag ("Player")) {
-      Global<Interpreter>.Instance.State = Interpreter.STATE.EVENT;
-      StartCoroutine(MovePlayer(SingletonBehaviour<PlayerController>.Instance.FacingLeft? -1 : 1));
+      Interpreter.Instance.State = Interpreter.STATE.EVENT;
+      StartCoroutine(MovePlayer(PlayerController.Instance.FacingLeft? -1 : 1));
     }
   }
 
   private IEnumerator MovePlayer (int direction) {
-    var player = SingletonBehaviour<PlayerController>.Instance;
+    var player = PlayerController.Instance;
     while (player._rigidBody2D.velocity.y != 0f) {
       yield return 0;
     }
 
-    if (SingletonBehaviour<PlayerController>.Instance.FacingLeft == (EnterFrom == SideDoor.Direction.Left))
+    if (PlayerController.Instance.FacingLeft == (EnterFrom == SideDoor.Direction.Left))
       Enter();
     else
       Exit();
@@ -35,6 +35,6 @@ public class SideDoor : Door {
       yield return 0;
     }
 
-    Global<Interpreter>.Instance.State = Interpreter.STATE.NONE;
+    Interpreter.Instance.State = Interpreter.STATE.NONE;
   }
 }

@@ -15,7 +15,7 @@ public class StairsBehaviour : MonoBehaviour, IPlayerActivable {
 
   private void Start () {
     _collider = GetComponent<Collider2D>();
-    _player = SingletonBehaviour<PlayerController>.Instance;
+    _player = PlayerController.Instance;
 
     // ingonre player
     SetEnabled (_player.gameObject, false);

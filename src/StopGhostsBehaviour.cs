@@ -20,9 +20,9 @@ public class StopGhostsBehaviour : MonoBehaviour, ICallable
             ghost.SetActive(false);            
         }
 
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1));
+        yield return StartCoroutine(Cover.Instance.FadeIn(1));
 
-        var player = SingletonBehaviour<PlayerController>.Instance;
+        var player = PlayerController.Instance;
         player.transform.position = Destination;
 
         foreach (var ghost in GetComponentsInChildren<GhostBehaviour>())
@@ -31,7 +31,7 @@ public class StopGhostsBehaviour : MonoBehaviour, ICallable
         }
 
         yield return new WaitForSeconds(1);
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeOut(1));
+        yield return StartCoroutine(Cover.Instance.FadeOut(1));
     }
 
     Coroutine ICallable.StartCoroutine(string name)

@@ -13,8 +13,8 @@ public class TeeterTotterBehaviour : MonoBehaviour, ICallable
 
     private IEnumerator Jump()
     {
-        SingletonBehaviour<PlayerController>.Instance.UnsetAction(typeof(CurrentAction));
-        var player = SingletonBehaviour<PlayerController>.Instance;
+        PlayerController.Instance.UnsetAction(typeof(CurrentAction));
+        var player = PlayerController.Instance;
         if (!player.FacingLeft)
             player.Flip();
         if (transform.parent.rotation.eulerAngles.z < 300)
@@ -27,7 +27,7 @@ public class TeeterTotterBehaviour : MonoBehaviour, ICallable
         var path = iTweenPath.GetPath("Dwarf Throw");
         var gnome = GameObject.Find("Gnome");
         gnome.SendMessage("Drop");
-        SingletonBehaviour<PlayerController>.Instance.UnsetGrabAction();
+        PlayerController.Instance.UnsetGrabAction();
         gnome.GetComponent<Rigidbody2D>().isKinematic = true;
         iTween.MoveTo(gnome, iTween.Hash("path", path, "time", 1, "easeType", "linear"));
         yield return new WaitForSeconds(0.8f);

@@ -11,13 +11,13 @@ public class TeleportTo : MonoBehaviour, ICallable
 
     IEnumerator Teleport()
     {
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1));
-        if ((Flip) && (Left != SingletonBehaviour<PlayerController>.Instance.FacingLeft))
-            SingletonBehaviour<PlayerController>.Instance.Flip();
+        yield return StartCoroutine(Cover.Instance.FadeIn(1));
+        if ((Flip) && (Left != PlayerController.Instance.FacingLeft))
+            PlayerController.Instance.Flip();
 
-        SingletonBehaviour<PlayerController>.Instance.transform.position = Destination;
+        PlayerController.Instance.transform.position = Destination;
         yield return new WaitForSeconds(1);
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeOut(1));        
+        yield return StartCoroutine(Cover.Instance.FadeOut(1));        
     }
 
     #region ICallable

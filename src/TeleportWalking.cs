@@ -12,8 +12,8 @@ public class TeleportWalking : MonoBehaviour, ICallable
     private IEnumerator TeleportMap()
     {
         if (RelativeMovement != Vector2.zero)
-            StartCoroutine(SingletonBehaviour<PlayerController>.Instance.MoveBy(RelativeMovement));
-        yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1.5f));
+            StartCoroutine(PlayerController.Instance.MoveBy(RelativeMovement));
+        yield return StartCoroutine(Cover.Instance.FadeIn(1.5f));
         Interpreter.Instance.State = Interpreter.STATE.NONE;
         SaveGame.Save(LevelName);
         SceneManager.LoadScene(LevelName);

@@ -6,16 +6,16 @@ public class TeleportWithSwitch : TeleportTo {
 	public string ConditionWhenScreenIsBlack;
 
 	private IEnumerator Teleport() {
-		yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeIn(1, true));
+		yield return StartCoroutine(Cover.Instance.FadeIn(1, true));
 
 		if (Flip && Left != PlayerController.Instance.FacingLeft)
 			PlayerController.Instance.Flip();
 		Evaluator.EvalOperation(ConditionWhenScreenIsBlack);
-		Global<Interpreter>.Instance.ForceRefresh();
+		Interpreter.Instance.ForceRefresh();
 		PlayerController.Instance.transform.position = Destination;
 
 		yield return new WaitForSeconds(1);
 
-		yield return StartCoroutine(SingletonBehaviour<Cover>.Instance.FadeOut(1, true));
+		yield return StartCoroutine(Cover.Instance.FadeOut(1, true));
 	}
 }
