@@ -52,7 +52,7 @@ public class ElementsSortingOrderer : MonoBehaviour
         if (IsGrabbing)
         {
             colorSpriteRenderer.sortingLayerName = PlayerRenderer.sortingLayerName;
-            colorSpriteRenderer.sortingOrder = 101;
+            colorSpriteRenderer.sortingOrder = PlayerController.BASE_ITEMS_LAYER;
             return;
         }
 
