@@ -116,7 +116,7 @@ public class MessageBalloonController : MonoBehaviour {
 		MessageIcon = GetIconFrom(speaker);
 		Start();
 		Tab.GetComponent<Image>().sprite = thinking ? ThinkingIcon : NormalIcon;
-		text.text = MessageFacade.CompileMultilineMessage(newText.Trim(), text, (float)Screen.width / (float)Screen.height * 1080f * 0.8f);
+		text.text = MessageFacade.CompileMultilineMessage(newText.Trim(), text, (float)Screen.width / Screen.height * 1080f * 0.8f);
 		this.subject = speaker;
 	}
 
