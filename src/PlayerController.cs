@@ -216,18 +216,18 @@ public class PlayerController : SingletonBehaviour<PlayerController>
         // Only x is used. ControlledInput stays at -1 or 1 until the x position passes the
         // destination, checked after each physics step, and then returns to 0. A zero x sets 1 and
         // resets it at once.
-        var destionation = transform.position + new Vector3(amount.x, amount.y, 0);
+        var destination = transform.position + new Vector3(amount.x, amount.y, 0);
 
-        if (destionation.x < transform.position.x)
+        if (destination.x < transform.position.x)
         {
             this.ControlledInput = -1;
-            while (destionation.x < transform.position.x)
+            while (destination.x < transform.position.x)
                 yield return new WaitForFixedUpdate();
         }
         else
         {
             this.ControlledInput = 1;
-            while (destionation.x > transform.position.x)
+            while (destination.x > transform.position.x)
                 yield return new WaitForFixedUpdate();
         }
 
