@@ -6,7 +6,7 @@ public class UnityXmlSerializable
 {
     private System.Xml.XmlWriterSettings WriterSettings = new System.Xml.XmlWriterSettings()
     {
-        Encoding = System.Text.ASCIIEncoding.UTF8,
+        Encoding = System.Text.Encoding.UTF8,
         ConformanceLevel = System.Xml.ConformanceLevel.Document,
         OmitXmlDeclaration = false,
         CloseOutput = true,
